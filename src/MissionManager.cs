@@ -601,8 +601,9 @@ public class MissionManager : MonoBehaviour {
             Debug.Log("Selected Pref = " + truck);
         }
 
-        // truck still holds the key set by the last SelectBus call for the current index, so
-        // SaveBuy must follow a selection.
+        // SelectBus sets truck to the current bus's key first, since LevelSave also writes truck
+        // after the selection that GameStart makes.
+        SelectBus(VManager.m_currentVehicleIdx);
         PlayerPrefs.SetInt(truck, 1);
         BuyBus(VManager.m_currentVehicleIdx);
 
