@@ -42,7 +42,8 @@ public static class Program
                 Engine.Frame(Enum.Parse<KeyCode>(argument));
                 break;
             case "press":
-                RCCMobileButtons buttons = UnityEngine.Object.FindObjectOfType<RCCMobileButtons>();
+                RCCMobileButtons buttons = UnityEngine.Object.FindObjectOfType<RCCMobileButtons>()
+                    ?? throw new InvalidOperationException("the mobile buttons are not on screen");
                 GameObject button = (GameObject)typeof(RCCMobileButtons).GetField(argument + "Button").GetValue(buttons);
                 button.GetComponent<RCCUIController>().pressing = true;
                 break;
@@ -59,8 +60,9 @@ public static class Program
                 break;
             default:
                 // A public method of MissionManager, called as the scene's button or trigger would.
-                MethodInfo method = typeof(MissionManager).GetMethods().First(found => found.Name == command
-                    && found.DeclaringType == typeof(MissionManager) && found.GetParameters().Length == (argument == null ? 0 : 1));
+                MethodInfo method = typeof(MissionManager).GetMethods().FirstOrDefault(found => found.Name == command
+                    && found.DeclaringType == typeof(MissionManager) && found.GetParameters().Length == (argument == null ? 0 : 1))
+                    ?? throw new ArgumentException("unknown command: " + command);
                 object[] values = argument == null ? null
                     : new[] { Convert.ChangeType(argument, method.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
                 method.Invoke(MissionManager.instance, BindingFlags.DoNotWrapExceptions, null, values, null);

@@ -847,6 +847,7 @@ public class MissionManager : MonoBehaviour {
         // Level 0 is never reached from here; the lowest reachable is 1.
         if (LevelNum >= 1)
         {
+            Levels[LevelNum + 1].SetActive(false);
             SelectLevel(LevelNum);
         }
     }
