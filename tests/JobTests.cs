@@ -205,10 +205,11 @@ public class JobTests
     {
         MissionManager game = Game.Play(1);
         game.MissionStart();
-        Game.Private<RCCMobileButtons>(game, "UIButtons").gasButton.GetComponent<RCCUIController>().pressing = true;
+        RCCUIController gas = Game.Private<RCCMobileButtons>(game, "UIButtons").gasButton.GetComponent<RCCUIController>();
+        gas.pressing = true;
         Engine.Run(1f);
         game.Retry();
-        Assert.False(Game.Private<RCCMobileButtons>(game, "UIButtons").gasButton.GetComponent<RCCUIController>().pressing);
+        Assert.False(gas.pressing);
         Assert.False(game.MissionActive);
         Assert.Equal("00 : 00", Game.UI.TimeCountDown.text);
         Engine.Run(1.1f);

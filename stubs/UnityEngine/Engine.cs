@@ -152,10 +152,15 @@ namespace UnityEngine
             return Objects.SelectMany(gameObject => gameObject.Components).OfType<MonoBehaviour>().ToList();
         }
 
+        // The parameterless method of that name, private or not, found by name as Unity does.
+        internal static MethodInfo Method(MonoBehaviour behaviour, string methodName)
+        {
+            return behaviour.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+        }
+
         private static void Call(MonoBehaviour behaviour, string methodName)
         {
-            behaviour.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)
-                ?.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, null, null);
+            Method(behaviour, methodName)?.Invoke(behaviour, BindingFlags.DoNotWrapExceptions, null, null, null);
         }
     }
 

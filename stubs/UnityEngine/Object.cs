@@ -116,8 +116,7 @@ namespace UnityEngine
         // Calls the parameterless method of that name, private or not, after time seconds of scaled time.
         public void Invoke(string methodName, float time)
         {
-            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-            Engine.Invokes.Add(new Engine.Invocation(this, method, Time.time + time));
+            Engine.Invokes.Add(new Engine.Invocation(this, Engine.Method(this, methodName), Time.time + time));
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)
