@@ -1,9 +1,7 @@
 // Stand-in for Unity's object model (UnityEngine.Object, GameObject, Component, Behaviour,
 // MonoBehaviour, Transform): plain objects kept in the active scene's list; nothing is drawn.
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
