@@ -135,7 +135,6 @@ public class MissionManager : MonoBehaviour {
 
         if (SceneManager.GetActiveScene().name == "Play(RCC)")
         { 
-            DynamicStart();
             if (PlayerPrefs.GetInt("FreeModeOn") == 1)
             {
                 FreeModeOn = true;
@@ -145,6 +144,8 @@ public class MissionManager : MonoBehaviour {
             {
                 FreeModeOn = false;
             }
+            // Runs once FreeModeOn is loaded, so free mode sets up no mission level.
+            DynamicStart();
             UIManager.Instance.FreeModeChange();
         }
         else
@@ -841,14 +842,10 @@ public class MissionManager : MonoBehaviour {
 
     public void PrevLevel()
     {
-        // LevelNum is decremented even when the guard fails, so a rejected call still moves the
-        // stored level back.
-        LevelNum = LevelNum - 1;
         // Level 0 is never reached from here; the lowest reachable is 1.
-        if (LevelNum >= 1)
+        if (LevelNum - 1 >= 1)
         {
-            Levels[LevelNum + 1].SetActive(false);
-            SelectLevel(LevelNum);
+            SelectLevel(LevelNum - 1);
         }
     }
 
@@ -972,7 +969,6 @@ public class MissionManager : MonoBehaviour {
         else
         {
             SceneManager.LoadSceneAsync(0);
-            StartCoroutine(LevelStart());
         }
     }
 
@@ -1029,8 +1025,9 @@ public class MissionManager : MonoBehaviour {
             UIManager.Instance.SetPanel("GamePanel");
             Invoke("FreezeBus", 0.5f);
         }
-        LastPosition.gameObject.transform.position = SpawnPoint[LevelNum].transform.position;
-        LastPosition.gameObject.transform.rotation = SpawnPoint[LevelNum].transform.rotation;
+        // Free mode starts at spawn 0 whatever level was saved, as SelectaLevel does.
+        LastPosition.gameObject.transform.position = SpawnPoint[FreeModeOn ? 0 : LevelNum].transform.position;
+        LastPosition.gameObject.transform.rotation = SpawnPoint[FreeModeOn ? 0 : LevelNum].transform.rotation;
         RCCCamManager1.Instance.cameraChangeCount = 7;
         RCCCamManager1.Instance.ChangeCamera();
     }
@@ -1105,8 +1102,7 @@ public class MissionManager : MonoBehaviour {
             PlayerIns.GetComponent<ManagerOnTruck>().ComfortBar = PlayerIns.GetComponent<ManagerOnTruck>().MaxComfort / 2;
         }
 
-        // The ComfortBar slider is loaded from healthPoint, not the comfort value.
-        UIManager.Instance.ComfortBar.value = PlayerIns.GetComponent<ManagerOnTruck>().healthPoint;
+        UIManager.Instance.ComfortBar.value = PlayerIns.GetComponent<ManagerOnTruck>().ComfortBar;
 
         resetInput();
 
@@ -1242,10 +1238,10 @@ public class MissionManager : MonoBehaviour {
 
     public void DoubleReward()
     {
-        // Doubling TotalCash and adding it once more on top of the already credited payout gives
-        // the player three times the base in total, e.g. 400 credited then 800 added.
-        TotalCash = TotalCash * 2;
+        // Adds the already credited payout once more, so the player gets twice it in all, e.g. 400
+        // credited then 400 added; TotalCash then holds the doubled total.
         GameCurrency = GameCurrency + TotalCash;
+        TotalCash = TotalCash * 2;
         UIManager.Instance.TotalCash.text = UIManager.Instance.TotalCash.text + " X 2";
         UpdateCurrency();
         // The double-reward button is disabled after use; LevelCompleteData re-enables it for the
@@ -1346,8 +1342,6 @@ public class MissionManager : MonoBehaviour {
         // A time taken of zero or below, or above the full limit, falls through to no bonus.
         if (GTime._thetimetaken <= percentTime1 && GTime._thetimetaken > 0f)
         {
-            // Bus index 6 matches no branch in any band, so TimeBonus keeps whatever value it held
-            // from the previous level.
             if (VManager.m_currentVehicleIdx >= 0 && VManager.m_currentVehicleIdx < 3)
             {
                 TimeBonus = 25f;
@@ -1356,7 +1350,7 @@ public class MissionManager : MonoBehaviour {
             {
                 TimeBonus = 35f;
             }
-            else if (VManager.m_currentVehicleIdx == 5)
+            else if (VManager.m_currentVehicleIdx >= 5)
             {
                 TimeBonus = 50f;
             }
@@ -1372,7 +1366,7 @@ public class MissionManager : MonoBehaviour {
             {
                 TimeBonus = 20f;
             }
-            else if(VManager.m_currentVehicleIdx == 5)
+            else if(VManager.m_currentVehicleIdx >= 5)
             {
                 TimeBonus = 35f;
             }
@@ -1387,7 +1381,7 @@ public class MissionManager : MonoBehaviour {
             {
                 TimeBonus = 10f;
             }
-            else if(VManager.m_currentVehicleIdx == 5)
+            else if(VManager.m_currentVehicleIdx >= 5)
             {
                 TimeBonus = 15f;
             }

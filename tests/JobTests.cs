@@ -119,6 +119,12 @@ public class JobTests
         game.PrevLevel();
         Assert.Equal(new[] { 2 }, game.Levels.Select((level, i) => level.activeSelf ? i : -1).Where(i => i >= 0));
         Assert.Equal(game.SpawnPoint[2].transform.position, game.PlayerIns.transform.position);
+
+        // Level 1 is the lowest PrevLevel reaches: a refused call keeps the level.
+        game.PrevLevel();
+        game.PrevLevel();
+        Assert.Equal(1, game.LevelNum);
+        Assert.Equal(new[] { 1 }, game.Levels.Select((level, i) => level.activeSelf ? i : -1).Where(i => i >= 0));
     }
 
     [Fact]
@@ -167,9 +173,8 @@ public class JobTests
         Assert.Equal("425", Game.UI.TotalCash.text);
         Assert.Equal(balance + 425f, PlayerPrefs.GetFloat("Currency"));
 
-        // As its comment says, DoubleReward adds twice the payout: three times it in all.
         game.DoubleReward();
-        Assert.Equal(balance + 3 * 425f, game.GameCurrency);
+        Assert.Equal(balance + 2 * 425f, game.GameCurrency);
         Assert.False(Game.UI.IAPButtonsObject[16].GetComponent<Button>().interactable);
     }
 
@@ -219,6 +224,14 @@ public class JobTests
         Assert.Equal("Loading", Game.Panel);
         Engine.Run(0.2f);
         Assert.Equal("HomeStart", SceneManager.GetActiveScene().name);
+
+        // In free mode the checkpoint is the bus's spawn, not the saved level's.
+        Game.Mission.FreeMode();
+        Engine.Run(1.5f);
+        game = Game.Mission;
+        game.Retry();
+        game.LastPointUpdate();
+        Assert.Equal(game.SpawnPoint[0].transform.position, game.PlayerIns.transform.position);
     }
 
     [Fact]
