@@ -53,7 +53,7 @@ public class MissionManager : MonoBehaviour {
     [SerializeField] private int[] VehiclePrise;
     [SerializeField] private float[] VehicleShop;
     [SerializeField] private int StartViewNum = 10;
-    string truck;
+    string prefKey;
     [SerializeField] private bool CameraUse;
 
     [Header("Active Mission")]
@@ -395,55 +395,55 @@ public class MissionManager : MonoBehaviour {
     private void SelectBus(int num)
     {
         PlayerRefrence(VManager.vehicles[VManager.m_currentVehicleIdx].gameObject);
-        truck = string.Empty;
+        prefKey = string.Empty;
         if (num == 0)
         {
-            truck = "Bus1";
-            PlayerPrefs.SetInt(truck, 1);
+            prefKey = "Bus1";
+            PlayerPrefs.SetInt(prefKey, 1);
 
         }
         else if (num == 1)
         {
-            truck = "Bus2";
+            prefKey = "Bus2";
             if (PlayerPrefs.GetInt("BuyBus1") == 1 || PlayerPrefs.GetInt("FullUnlock") == 1)
             {
-                PlayerPrefs.SetInt(truck, 1);                
+                PlayerPrefs.SetInt(prefKey, 1);                
             }
         }
         else if (num == 2)
         {
-            truck = "Bus3";
+            prefKey = "Bus3";
             if (PlayerPrefs.GetInt("BuyBus2") == 1 ||
                 PlayerPrefs.GetInt("FullUnlock") == 1 || PlayerPrefs.GetInt("UnlockSpacial") == 1)
             {
-                PlayerPrefs.SetInt(truck, 1);               
+                PlayerPrefs.SetInt(prefKey, 1);               
             }
         }
         else if (num == 3)
         {
-            truck = "Bus4";
+            prefKey = "Bus4";
         }
         else if (num == 4)
         {
-            truck = "Bus5";
+            prefKey = "Bus5";
         }
         else if (num == 5)
         {
-            truck = "Bus6";
+            prefKey = "Bus6";
                                     
             if (PlayerPrefs.GetInt("BuyBus3") == 1 || PlayerPrefs.GetInt("FullUnlock") == 1
                 || PlayerPrefs.GetInt("UnlockSpacial") == 1)
             {
-                PlayerPrefs.SetInt(truck, 1);
+                PlayerPrefs.SetInt(prefKey, 1);
                
             }
         }
         else if (num == 6)
         {
-            truck = "Bus7";
+            prefKey = "Bus7";
             if (PlayerPrefs.GetInt("BuyBus3") == 1 || PlayerPrefs.GetInt("UnlockSpacial") == 1 || PlayerPrefs.GetInt("FullUnlock") == 1)
             {
-                PlayerPrefs.SetInt(truck, 1);
+                PlayerPrefs.SetInt(prefKey, 1);
                 
             }
         }
@@ -454,17 +454,17 @@ public class MissionManager : MonoBehaviour {
         // survives later loss of the flags.
         if (PlayerPrefs.GetInt("UnlockAllBus") == 1 || PlayerPrefs.GetInt("FullUnlock") == 1)
         {
-            PlayerPrefs.SetInt(truck, 1);
+            PlayerPrefs.SetInt(prefKey, 1);
         }
 
         // A missing key and a 0 value both show the Buy button instead of Next.
-        if (!PlayerPrefs.HasKey(truck))
+        if (!PlayerPrefs.HasKey(prefKey))
         {
             CheckBuy(false);
         }
         else
         {
-            if (PlayerPrefs.GetInt(truck) == 1)
+            if (PlayerPrefs.GetInt(prefKey) == 1)
             {
                 CheckBuy(true);
             }
@@ -563,7 +563,7 @@ public class MissionManager : MonoBehaviour {
     {
         if (DebugOn)
         {
-            Debug.Log("Buy By Cash = " + truck);
+            Debug.Log("Buy By Cash = " + prefKey);
         }
 
         // Prices are compared against the float balance; equal amounts are enough to buy.
@@ -583,7 +583,7 @@ public class MissionManager : MonoBehaviour {
     {
         if (DebugOn)
         {
-            Debug.Log("Buy By Cash = " + truck);
+            Debug.Log("Buy By Cash = " + prefKey);
         }
 
         // Only buses 1, 2 and 5 have store products; other indices do nothing here.
@@ -599,79 +599,79 @@ public class MissionManager : MonoBehaviour {
     {
         if (DebugOn)
         {
-            Debug.Log("Selected Pref = " + truck);
+            Debug.Log("Selected Pref = " + prefKey);
         }
 
-        // SelectBus sets truck to the current bus's key first, since LevelSave also writes truck
-        // after the selection that GameStart makes.
+        // SelectBus sets prefKey to the current bus's key first, since LevelSave also writes
+        // prefKey after the selection that GameStart makes.
         SelectBus(VManager.m_currentVehicleIdx);
-        PlayerPrefs.SetInt(truck, 1);
+        PlayerPrefs.SetInt(prefKey, 1);
         BuyBus(VManager.m_currentVehicleIdx);
 
     }
 
     private void BuyBus(int num)
     {
-        truck = string.Empty;
+        prefKey = string.Empty;
 
         if (num == 0)
         {
-            truck = "Bus1";
-            PlayerPrefs.SetInt(truck, 1);
+            prefKey = "Bus1";
+            PlayerPrefs.SetInt(prefKey, 1);
         }
         else if (num == 1)
         {
-            truck = "Bus2";
+            prefKey = "Bus2";
             if (PlayerPrefs.GetInt("BuyBus1") == 1 || PlayerPrefs.GetInt("FullUnlock") == 1)
             {
-                PlayerPrefs.SetInt(truck, 1);
+                PlayerPrefs.SetInt(prefKey, 1);
             }
         }
         else if (num == 2)
         {
-            truck = "Bus3";
+            prefKey = "Bus3";
             if (PlayerPrefs.GetInt("BuyBus2") == 1 ||
                 PlayerPrefs.GetInt("FullUnlock") == 1 || PlayerPrefs.GetInt("UnlockSpacial") == 1)
             {
-                PlayerPrefs.SetInt(truck, 1);
+                PlayerPrefs.SetInt(prefKey, 1);
             }
         }
         else if (num == 3)
         {
-            truck = "Bus4";
+            prefKey = "Bus4";
         }
         else if (num == 4)
         {
-            truck = "Bus5";
+            prefKey = "Bus5";
         }
         else if (num == 5)
         {
-            truck = "Bus6";
+            prefKey = "Bus6";
 
             if (PlayerPrefs.GetInt("BuyBus3") == 1 || PlayerPrefs.GetInt("FullUnlock") == 1)
             {
-                PlayerPrefs.SetInt(truck, 1);
+                PlayerPrefs.SetInt(prefKey, 1);
             }
         }
         else if (num == 6)
         {
-            truck = "Bus7";
+            prefKey = "Bus7";
         }
 
 
 
         if (PlayerPrefs.GetInt("UnlockAllBus") == 1 || PlayerPrefs.GetInt("FullUnlock") == 1)
         {
-            PlayerPrefs.SetInt(truck, 1);
+            PlayerPrefs.SetInt(prefKey, 1);
         }
 
-        if (!PlayerPrefs.HasKey(truck))
+        if (!PlayerPrefs.HasKey(prefKey))
         {
             CheckBuy(false);
         }
         else
         {
-            if (PlayerPrefs.GetInt(truck) == 1)
+            if (PlayerPrefs.GetInt(prefKey) == 1)
             {
                 CheckBuy(true);
             }
@@ -1610,8 +1610,8 @@ public class MissionManager : MonoBehaviour {
             // Completing level N unlocks key "Level"+(N+1), which CheckLevel(true, N+1) uses as
             // the index into LevelLock and must therefore stay within that array.
             TempInt = LevelNum + 1;
-            truck = "Level" + TempInt;
-            PlayerPrefs.SetInt(truck, 1);
+            prefKey = "Level" + TempInt;
+            PlayerPrefs.SetInt(prefKey, 1);
             LevelSave(TempInt);
             if (DebugOn)
             {
@@ -1622,22 +1622,22 @@ public class MissionManager : MonoBehaviour {
 
     void LevelSave(int num)
     {
-        truck = string.Empty;
-        truck = "Level" + num;
+        prefKey = string.Empty;
+        prefKey = "Level" + num;
 
         if (DebugOn)
         {
-            Debug.Log("Check Level = " + truck);
+            Debug.Log("Check Level = " + prefKey);
         }
 
-        if (!PlayerPrefs.HasKey(truck))
+        if (!PlayerPrefs.HasKey(prefKey))
         {
-            PlayerPrefs.SetInt(truck, 0);
+            PlayerPrefs.SetInt(prefKey, 0);
             CheckLevel(false, num);
         }
         else
         {
-            if (PlayerPrefs.GetInt(truck) == 1)
+            if (PlayerPrefs.GetInt(prefKey) == 1)
             {
                 CheckLevel(true, num);
             }
