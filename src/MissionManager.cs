@@ -1329,15 +1329,15 @@ public class MissionManager : MonoBehaviour {
             HealthBonus = HealthBonus * 3;
         }
     }
-    float curTime, percentTime1, percentTime2, percentTime3;
+    float timeLimit, percentTime1, percentTime2, percentTime3;
     public void TimeBonusM()
     {
-        curTime = GMissionLevels[LevelType].MissionIndex[LevelNum].Timers;
+        timeLimit = GMissionLevels[LevelType].MissionIndex[LevelNum].Timers;
         // Thresholds at 35%, 70% and 100% of the level's time limit, e.g. a 200 limit gives 70,
         // 140 and 200.
-        percentTime1 = (curTime * 35) / 100;
-        percentTime2 = (curTime * 70) / 100;
-        percentTime3 = (curTime * 100) / 100;
+        percentTime1 = (timeLimit * 35) / 100;
+        percentTime2 = (timeLimit * 70) / 100;
+        percentTime3 = (timeLimit * 100) / 100;
 
         // A time taken of zero or below, or above the full limit, falls through to no bonus.
         if (GTime._thetimetaken <= percentTime1 && GTime._thetimetaken > 0f)
