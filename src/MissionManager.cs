@@ -1179,7 +1179,7 @@ public class MissionManager : MonoBehaviour {
 
     public void SpawnObject(GameObject Obj, Transform TargetTransform)
     {
-        GameObject Spawned = Instantiate(Obj, TargetTransform.position, TargetTransform.rotation) as GameObject;
+        GameObject Spawned = Instantiate(Obj, TargetTransform.position, TargetTransform.rotation);
         UsedList.Add(Spawned);
     }
 

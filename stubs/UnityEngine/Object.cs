@@ -18,14 +18,14 @@ namespace UnityEngine
         }
 
         // Only GameObjects are instantiated here: the copy has the original's name, state and place.
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            GameObject source = (GameObject)original;
+            GameObject source = original as GameObject;
             GameObject copy = new GameObject(source.name + "(Clone)");
             copy.SetActive(source.activeSelf);
             copy.transform.position = position;
             copy.transform.rotation = rotation;
-            return copy;
+            return copy as T;
         }
 
         public static void Destroy(Object obj)
