@@ -811,7 +811,7 @@ public class MissionManager : MonoBehaviour {
             RCCCamManager1.Instance.ChangeCamera();
             // Runs with scaled time, so if timeScale were 0 these delayed calls would not fire;
             // timeScale is set to 1 above for that reason.
-            Invoke("FreezeBus", 2*.1f);
+            Invoke("FreezeBus", 0.2f);
             Invoke("FreezeLoad", 1f);
         }
     }   
