@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The rules that the jobs rest on.
+// The rules that the game's features rest on.
 public class RuleTests
 {
     // Level 1 gives 120 seconds: the time bands end at 42, 84 and 120 seconds taken.

@@ -6,8 +6,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// One test a job, each driven as a player drives it through the example.
-public class JobTests
+// Each of the game's features, played as a player plays it through the example.
+public class PlayTests
 {
     [Fact]
     public void StartOpensTheMenuAndRestoresTheSavedGameAfterARestart()
